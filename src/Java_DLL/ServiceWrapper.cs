@@ -1,0 +1,17 @@
+namespace KactusDiscovery
+{
+    using System;
+    using System.ServiceModel;
+
+    public class ServiceWrapper<T>
+    {
+        public T Channel { get; private set; }
+
+        public ServiceWrapper(string valueA, string valueB)
+        {
+            NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
+            EndpointAddress address = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/");
+            Channel = new ChannelFactory<T>(binding, address).CreateChannel();
+        }
+    }
+}
