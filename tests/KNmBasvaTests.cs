@@ -4,7 +4,10 @@ namespace KNmBasvaBD.Tests
     using System.IO;
     using System.Net;
     using System.Net.Sockets;
+    using System.Reflection;
     using System.Runtime.InteropServices;
+    using System.ServiceModel;
+    using System.Text.RegularExpressions;
     using KNmBasvaWCF;
     using Xunit;
 
@@ -29,6 +32,15 @@ namespace KNmBasvaBD.Tests
         private int Login(string usuario, out object dataOut, out string error) { return kn.ProgramLogin(new object[] { usuario }, out dataOut, out error); }
 
         private void Login() { object dataOut; string error; Assert.Equal(0, Login("ana", out dataOut, out error)); }
+
+        // The server answers after the client's operation timeout: it has already run the call.
+        private void AgotarElTiempo()
+        {
+            servidor.Demora = 1000;
+            ((IContextChannel)typeof(KNmBasva).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(kn)).OperationTimeout = TimeSpan.FromMilliseconds(200);
+        }
+
+        private int Veces(string llamada) { return Regex.Matches(servidor.Salida.ToString(), Regex.Escape(llamada)).Count; }
 
         [Fact]
         public void ProgramLoginSinServidorDevuelveElErrorDeConexion()
@@ -111,6 +123,9 @@ namespace KNmBasvaBD.Tests
             Assert.Equal(0, kn.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
             Assert.Equal(new object[] { "select 1" }, dataOut);
             Assert.Equal("", error);
+            AgotarElTiempo();
+            Assert.Throws<COMException>(() => kn.EjecutarSQL(new object[] { "insert 1" }, out dataOut, out error));
+            Assert.Equal(1, Veces("EjecutarSQL([insert 1])"));
         }
 
         [Fact]
@@ -127,6 +142,9 @@ namespace KNmBasvaBD.Tests
             Assert.Equal(5, n);
             object p = "x"; kn.AS_Execute("prov", "exec", ref p, ref owner);
             Assert.Equal("x", owner);
+            AgotarElTiempo();
+            Assert.Throws<COMException>(() => kn.AS_ApplyUpdates("prov", "delta 2", 0, out n, ref owner));
+            Assert.Equal(1, Veces("AS_ApplyUpdates(prov, delta 2"));
         }
 
         [Fact]

@@ -29,7 +29,7 @@ namespace KNmBasvaBD
             try { object data = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData); if (data == null) { return DBNull.Value; } return data; }
             catch (FaultException ex) { throw new COMException(ex.Message); }
             catch (CommunicationException ex) { InicializaServer(); object dataT = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData); if (dataT == null) { return DBNull.Value; } return dataT; }
-            catch (TimeoutException ex) { InicializaServer(); object dataT = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData); if (dataT == null) { return DBNull.Value; } return dataT; }
+            catch (TimeoutException ex) { throw new COMException(ex.GetType().FullName + this.Message); }
             catch (Exception ex) { throw new COMException(ex.GetType().FullName + ex.Message); }
         }
 
@@ -167,7 +167,7 @@ namespace KNmBasvaBD
             try { TmpDatain = (Object[])pDataIN; rt = com.EjecutarSQL(TmpDatain, out TmpDataOut, out pStError); pDataOUT = TmpDataOut; return rt; }
             catch (FaultException ex) { throw new COMException(ex.Message); }
             catch (CommunicationException ex) { InicializaServer(); TmpDatain3 = (Object[])pDataIN; rt3 = com.EjecutarSQL(TmpDatain3, out TmpDataOut3, out pStError); pDataOUT = TmpDataOut3; return rt3; }
-            catch (TimeoutException ex) { InicializaServer(); TmpDatain4 = (Object[])pDataIN; rt4 = com.EjecutarSQL(TmpDatain4, out TmpDataOut4, out pStError); pDataOUT = TmpDataOut4; return rt4; }
+            catch (TimeoutException ex) { throw new COMException(ex.GetType().FullName + "  " + this.Message); }
             catch (Exception ex) { throw new COMException(ex.GetType().FullName + "  " + ex.Message); }
         }
 

@@ -23,6 +23,7 @@ namespace KNmBasvaWCF
         const string Ns = "http://kactus";
         static readonly Type[] Conocidos = { typeof(object[]) };
         public TextWriter Salida = Console.Out;
+        public int Demora;
         private readonly TcpListener listener;
         private readonly List<TcpClient> clientes = new List<TcpClient>();
 
@@ -69,6 +70,7 @@ namespace KNmBasvaWCF
                         {
                             Message pedido = codificador.ReadMessage(new ArraySegment<byte>(Leer(s, LeerTamano(s))), buffers);
                             ArraySegment<byte> salida = codificador.WriteMessage(Atender(pedido, ref logueado), int.MaxValue, buffers);
+                            Thread.Sleep(Demora);
                             s.WriteByte(0x06);
                             for (uint n = (uint)salida.Count; ; n >>= 7) { if (n < 0x80) { s.WriteByte((byte)n); break; } s.WriteByte((byte)(n | 0x80)); }
                             s.Write(salida.Array, salida.Offset, salida.Count);
