@@ -7,7 +7,7 @@ namespace KNmBasvaBD
     [Guid("F58ED396-6F54-46AD-8479-FB60497AE204")]
     public interface IKNmBasva
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStPuerto);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(Object pDataIN, out Object pDataOUT);
         DateTime BuscarFechaServidor();

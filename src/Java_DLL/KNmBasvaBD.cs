@@ -18,10 +18,10 @@ namespace KNmBasvaBD
 
         String Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
-        private object g_data_in; private object g_data_out; private string g_Txterror; private string g_valueA; private string g_valueB;
+        private object g_data_in; private object g_data_out; private string g_Txterror; private string g_servidor; private string g_puerto;
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB); int rs = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
+            Set_Appserver(g_servidor, g_puerto); int rs = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
             if (rs == 1) { throw new System.Runtime.InteropServices.COMException(g_Txterror); }
         }
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
@@ -91,10 +91,10 @@ namespace KNmBasvaBD
             catch (Exception ex) { throw new COMException(ex.GetType().FullName + ex.Message); }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStPuerto)
         {
-            g_valueA = valueA; g_valueB = valueB;
-            com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmBasvaWCF>(valueA, valueB).Channel;
+            g_servidor = pStServidor; g_puerto = pStPuerto;
+            com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmBasvaWCF>(pStServidor, pStPuerto).Channel;
         }
         private void OnChannelFaulted(object sender, EventArgs e) { }
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
