@@ -99,7 +99,7 @@ namespace KNmBasvaBD
         private void OnChannelFaulted(object sender, EventArgs e) { }
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
         {
-            try { g_data_in = p_data_in; Object[] Par_data_in = (Object[])p_data_in; Object[] Par_data_out; int Result_return = com.ProgramLogin(Par_data_in, out Par_data_out, out p_txtError); p_data_out = Par_data_out; return Result_return; }
+            try { g_data_in = p_data_in; Object[] Par_data_out; int Result_return = com.ProgramLogin((Object[])p_data_in, out Par_data_out, out p_txtError); p_data_out = Par_data_out; return Result_return; }
             catch (FaultException ex) { throw new COMException(ex.Message); }
             catch (CommunicationException ex) { p_data_out = 0; p_txtError = ex.Message; return 0; }
             catch (TimeoutException ex) { p_data_out = 0; p_txtError = ex.Message; return 0; }
@@ -110,7 +110,7 @@ namespace KNmBasvaBD
             object[] tmppDataIN;
             if (pDataIN is DBNull) { tmppDataIN = new object[1]; tmppDataIN[0] = ""; }
             else { tmppDataIN = (Object[])pDataIN; }
-            try { Object[] Par_data_out; int Result_return = com.Generic((Object[])tmppDataIN, out Par_data_out); pDataOUT = Par_data_out; return Result_return; }
+            try { Object[] Par_data_out; int Result_return = com.Generic(tmppDataIN, out Par_data_out); pDataOUT = Par_data_out; return Result_return; }
             catch (FaultException ex) { throw new COMException(ex.Message); }
             catch (CommunicationException ex) { throw new COMException(ex.GetType().FullName + this.Message); }
             catch (TimeoutException ex) { throw new COMException(ex.GetType().FullName + this.Message); }
@@ -136,7 +136,7 @@ namespace KNmBasvaBD
 
         public void BuscarPathProgramaArreglo(object pArrPrograma, String pStParams, String pStTipUsua, String pStCodUsua, out object pDataOUT)
         {
-            try { Object[] tmppArrPrograma = (Object[])pArrPrograma; Object[] Par_data_out; com.BuscarPathProgramaArreglo(tmppArrPrograma, pStParams, pStTipUsua, pStCodUsua, out Par_data_out); pDataOUT = Par_data_out; }
+            try { Object[] Par_data_out; com.BuscarPathProgramaArreglo((Object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out Par_data_out); pDataOUT = Par_data_out; }
             catch (FaultException ex) { throw new COMException(ex.Message); }
             catch (CommunicationException ex) { throw new COMException(ex.GetType().FullName + "  " + this.Message); }
             catch (TimeoutException ex) { throw new COMException(ex.GetType().FullName + "  " + this.Message); }
@@ -144,7 +144,7 @@ namespace KNmBasvaBD
         }
         public int GenerarRMT(Object pDataIN)
         {
-            try { Object[] tmppDataIN = (Object[])pDataIN; int Result_return = com.GenerarRMT(tmppDataIN); return Result_return; }
+            try { return com.GenerarRMT((Object[])pDataIN); }
             catch (FaultException ex) { throw new COMException(ex.Message); }
             catch (CommunicationException ex) { throw new COMException(ex.GetType().FullName + "  " + this.Message); }
             catch (TimeoutException ex) { throw new COMException(ex.GetType().FullName + "  " + this.Message); }
@@ -152,7 +152,7 @@ namespace KNmBasvaBD
         }
         public void AsignaEmpresa(Object pDataIN)
         {
-            try { Object[] tmppDataIN = (Object[])pDataIN; com.AsignaEmpresa(tmppDataIN); }
+            try { com.AsignaEmpresa((Object[])pDataIN); }
             catch (FaultException ex) { throw new COMException(ex.Message); }
             catch (CommunicationException ex) { throw new COMException(ex.GetType().FullName + "  " + this.Message); }
             catch (TimeoutException ex) { throw new COMException(ex.GetType().FullName + "  " + this.Message); }
@@ -161,12 +161,10 @@ namespace KNmBasvaBD
 
         public int EjecutarSQL(Object pDataIN, out Object pDataOUT, out string pStError)
         {
-            Object[] TmpDatain; Object[] TmpDataOut; int rt;
-            Object[] TmpDatain3; Object[] TmpDataOut3; int rt3;
-            Object[] TmpDatain4; Object[] TmpDataOut4; int rt4;
-            try { TmpDatain = (Object[])pDataIN; rt = com.EjecutarSQL(TmpDatain, out TmpDataOut, out pStError); pDataOUT = TmpDataOut; return rt; }
+            Object[] TmpDataOut; int rt;
+            try { rt = com.EjecutarSQL((Object[])pDataIN, out TmpDataOut, out pStError); pDataOUT = TmpDataOut; return rt; }
             catch (FaultException ex) { throw new COMException(ex.Message); }
-            catch (CommunicationException ex) { InicializaServer(); TmpDatain3 = (Object[])pDataIN; rt3 = com.EjecutarSQL(TmpDatain3, out TmpDataOut3, out pStError); pDataOUT = TmpDataOut3; return rt3; }
+            catch (CommunicationException ex) { InicializaServer(); rt = com.EjecutarSQL((Object[])pDataIN, out TmpDataOut, out pStError); pDataOUT = TmpDataOut; return rt; }
             catch (TimeoutException ex) { throw new COMException(ex.GetType().FullName + "  " + this.Message); }
             catch (Exception ex) { throw new COMException(ex.GetType().FullName + "  " + ex.Message); }
         }
